@@ -88,6 +88,7 @@ public static class Scenes
 
 		Place("PlayerShadow", null, new Vector3(0, 0, -8));
 		Make<HoopTrigger>("Hoop", null, new Vector3(0, 3, 0));
+		Make<BasketTrigger>("Basket", null, new Vector3(0, 2.8f, 0));
 		Make<FenceTrigger>("Fence", null, new Vector3(0, 0, 4));
 		Make<GroundTrigger>("Ground");
 		Place("Skybox", null, Vector3.zero);

@@ -46,6 +46,7 @@ public static class GameManager {
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		gameMode = Enums.GameMode.street;
+		gameLevel = PlayerPrefs.GetInt("GameLevel", 1);
 	}
 	
 	public static void OpenApplicationPage()
