@@ -33,7 +33,6 @@ namespace UnityEngine
 			quit = false;
 			Time.time = 0;
 			Time.timeScale = 1;
-			pendingAsync = null;
 			Input.Clear();
 			Load(level);
 		}
