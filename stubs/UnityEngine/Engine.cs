@@ -44,9 +44,12 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 
-			foreach (MonoBehaviour script in Scripts())
+			// The scripts of the objects active as the frame begins; each call checks that its own
+			// object is still active.
+			List<MonoBehaviour> scripts = Scripts();
+			foreach (MonoBehaviour script in scripts)
 				Wake(script);
-			foreach (MonoBehaviour script in Scripts())
+			foreach (MonoBehaviour script in scripts)
 			{
 				if (!script.started && script.gameObject.activeInHierarchy)
 				{
@@ -64,13 +67,13 @@ namespace UnityEngine
 					if (body != null)
 						body.Step(Time.fixedDeltaTime);
 				}
-				Send("FixedUpdate");
+				Send(scripts, "FixedUpdate");
 				Time.deltaTime = deltaTime;
 			}
 
-			Send("Update");
+			Send(scripts, "Update");
 			Resume(false);
-			Send("OnGUI");
+			Send(scripts, "OnGUI");
 			Resume(true);
 			Input.EndFrame();
 
@@ -127,9 +130,9 @@ namespace UnityEngine
 			}
 		}
 
-		private static void Send(string methodName)
+		private static void Send(List<MonoBehaviour> scripts, string methodName)
 		{
-			foreach (MonoBehaviour script in Scripts())
+			foreach (MonoBehaviour script in scripts)
 			{
 				if (script.started && script.gameObject.activeInHierarchy)
 					Call(script, methodName);
