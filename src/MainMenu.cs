@@ -286,6 +286,7 @@ public class MainMenu : MonoBehaviour {
 		screenTexture.Apply();
 		
 		byte[] dataToSave = screenTexture.EncodeToPNG();
+		Destroy(screenTexture);
 		// The name only goes down to the second, so two shares in the same second write the same
 		// file.
 		string destination = System.IO.Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString( "yyyy-MM-dd-HHmmss" ) + ".png");        
@@ -304,7 +305,7 @@ public class MainMenu : MonoBehaviour {
                 intentObject.Call<AndroidJavaObject>("setType", "text/plain");
                 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), " " + GameManager.productName + " NEW SCORE" );
                 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "SUBJECT");
-                intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+                intentObject.Call<AndroidJavaObject>("setType", "image/png");
 	 
                 AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

@@ -663,9 +663,14 @@ public class Player : MonoBehaviour
 
     private IEnumerator DestroyBall(Transform transform)
     {
-        // Runs six seconds after the shot, whatever the ball is doing then. It parks the pooled
-        // ball far off the court, frozen, until MakeBall picks it again.
+        // Runs six seconds after the shot. It parks the pooled ball far off the court, frozen,
+        // until MakeBall picks it again, unless the pool has already come round to it by then.
+        int shot = ballShootCount;
         yield return new WaitForSeconds(6f);
+        if (ballShootCount - shot >= balls.Count)
+        {
+            yield break;
+        }
         Vector3 tPos;
         tPos.x = 0;
         tPos.y = 0;

@@ -74,6 +74,11 @@ public class CourtTests
 		Play.Type("wait 5");
 		Assert.Equal(new Vector3(0, 0, -999), ball.position);
 
+		// Shot a second apart, the three balls come round before the first one's six seconds end.
+		string[] shot = { "mouse down 320 200", "mouse up 320 680", "wait 1" };
+		Play.Run("LinuxEditor", Play.Court.Then(shot).Then(shot).Then(shot).Then("wait 3.5"));
+		Assert.Equal(GameObject.Find("LaunchPosition").transform.position, GameObject.Find("Ball1").transform.position);
+
 		// On Android a swipe shoots; a touch on the pad or the top band does not.
 		output = Play.Run("Android", Play.Court.Then("touch began 100 50", "touch moved 150 60", "touch ended 150 60", "touch began 320 900", "touch ended 320 900"));
 		Assert.DoesNotContain("shootSound", output);

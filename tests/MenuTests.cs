@@ -71,7 +71,7 @@ public class MenuTests
 		Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
 		Assert.Equal(new byte[] { 0, 0, 2, 128, 0, 0, 3, 192 }, png.Skip(16).Take(8));
 		Assert.Matches("startActivity\\(android.content.Intent setAction\\(android.content.Intent.ACTION_SEND\\) putExtra\\(android.content.Intent.EXTRA_STREAM, android.net.Uri.parse\\(file://"
-			+ Regex.Escape(file) + "\\)\\).* setType\\(image/jpeg\\)\\)", output);
+			+ Regex.Escape(file) + "\\)\\).* setType\\(image/png\\)\\)", output);
 		Assert.Contains("btnAndroidShare", Play.Shown(output, "Buttons").Single());
 
 		output = Play.Run("LinuxEditor", "click btnAndroidShare");

@@ -13,7 +13,9 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			Engine.Destroy((GameObject)obj);
+			// Only a game object has anything here to take down; an asset has no native memory.
+			if (obj is GameObject)
+				Engine.Destroy((GameObject)obj);
 		}
 	}
 
