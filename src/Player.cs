@@ -213,8 +213,8 @@ public class Player : MonoBehaviour
 
         skyBox = GameObject.Find("Skybox");
         
-        // Mode 0 loads the Street level, the only one that keeps the skybox.
-        if (GameManager.gameMode != 0)
+        // The street mode loads the Street level, the only one that keeps the skybox.
+        if (GameManager.gameMode != Enums.GameMode.street)
         {
             // Remove skybox
             Destroy(skyBox.gameObject);
@@ -1051,7 +1051,7 @@ public class Player : MonoBehaviour
             AdMobManager.instance.BannerHide();
         }
 
-        GameManager.level = GameManager.gameMode == 0 ? "Street" : "Stadium";
+        GameManager.level = GameManager.gameMode == Enums.GameMode.street ? "Street" : "Stadium";
         Application.LoadLevel("LoadingScreen");
     }
 
@@ -1069,7 +1069,7 @@ public class Player : MonoBehaviour
             AdMobManager.instance.BannerHide();
         }
 
-        GameManager.level = GameManager.gameMode == 0 ? "Street" : "Stadium";
+        GameManager.level = GameManager.gameMode == Enums.GameMode.street ? "Street" : "Stadium";
         Application.LoadLevel("LoadingScreen");
     }
 
