@@ -632,8 +632,8 @@ public class Player : MonoBehaviour
         // The shadow holds the real position used for limits, score rate and the saved position.
         // The visible player only eases toward it.
         thisTransform.position = Vector3.Lerp(thisTransform.position, playerShadow.position, 20 * Time.deltaTime);
-        Vector3 tew = playerShadow.position - cameraTarget.position;
-        mMovement = playerShadow.position + tew.normalized * cameraDifference;
+        Vector3 fromHoop = playerShadow.position - cameraTarget.position;
+        mMovement = playerShadow.position + fromHoop.normalized * cameraDifference;
         mMovement.y = mainCamera.transform.position.y;
         mainCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, mMovement, 20 * Time.deltaTime);
         mainCamera.transform.LookAt(cameraTarget);
@@ -647,9 +647,9 @@ public class Player : MonoBehaviour
         thisTransform.rotation = rot;
 
 
-        tew = playerShadow.position - cameraTarget.position;
+        fromHoop = playerShadow.position - cameraTarget.position;
         // ballDistance 4-7
-        ballDistance = Mathf.Clamp((tew.z * -1) - 3f, 4f, 7f);
+        ballDistance = Mathf.Clamp((fromHoop.z * -1) - 3f, 4f, 7f);
 
         // Distance is measured from the world origin, not from the hoop. Beyond 13 units a basket
         // is worth 3.
@@ -661,7 +661,7 @@ public class Player : MonoBehaviour
         oldScoreRate = scoreRate;
     }
 
-    private IEnumerator DestroyBall(Transform transform)
+    private IEnumerator DestroyBall(Transform ball)
     {
         // Runs six seconds after the shot. It parks the pooled ball far off the court, frozen,
         // until MakeBall picks it again, unless the pool has already come round to it by then.
@@ -675,8 +675,8 @@ public class Player : MonoBehaviour
         tPos.x = 0;
         tPos.y = 0;
         tPos.z = -999;
-        transform.position = tPos;
-        transform.rigidbody.constraints = RigidbodyConstraints.FreezePosition | RigidbodyConstraints.FreezeRotation;
+        ball.position = tPos;
+        ball.rigidbody.constraints = RigidbodyConstraints.FreezePosition | RigidbodyConstraints.FreezeRotation;
         yield return null;
     }
 
@@ -724,17 +724,17 @@ public class Player : MonoBehaviour
                         );
         // Flight time in seconds, derived from ballDistance (4..7). Distance 4 gives 0.8 + 2/6·0.4
         // ≈ 0.933 s and distance 7 gives ≈ 1.133 s.
-        float distance2 = 0.8f + ((ballDistance - 2) / 6 * 0.4f);
+        float flightTime = 0.8f + ((ballDistance - 2) / 6 * 0.4f);
         // Extra rise from the kinematic relation v = (dy + ½·g·t²)/t, using the gravity magnitude.
         // With gravity -9.81 and t = 1 this adds 4.905, so the ball lands at the target height
         // after t seconds.
-        float velocity = 0.5f * Physics.gravity.y * -1 * distance2 * distance2;
+        float extraRise = 0.5f * Physics.gravity.y * -1 * flightTime * flightTime;
 
         balls[ballCounter].transform.parent = null;
         // Dividing by the flight time turns the displacement into a velocity. VelocityChange
         // applies it without regard to mass, and the position freeze is lifted two lines below in
         // the same frame.
-        balls[ballCounter].rigidbody.AddForce((new Vector3(ballTarget.transform.position.x, targetHeight + velocity, ballTarget.transform.position.z) - ballPos) / distance2, ForceMode.VelocityChange);
+        balls[ballCounter].rigidbody.AddForce((new Vector3(ballTarget.transform.position.x, targetHeight + extraRise, ballTarget.transform.position.z) - ballPos) / flightTime, ForceMode.VelocityChange);
         balls[ballCounter].rigidbody.angularVelocity = new Vector3(-50, 0, -20);
         balls[ballCounter].rigidbody.constraints = RigidbodyConstraints.None;
         #endregion
