@@ -469,7 +469,6 @@ public class Player : MonoBehaviour
             isDown = false;
             if (Input.touchCount > 0)
             {
-                int i = 0;
                 foreach (Touch touch in Input.touches)
                 {
                     // The pad is a 3×3 grid of horizontalSize×verticalSize cells in the
@@ -540,7 +539,6 @@ public class Player : MonoBehaviour
                             isController = true;
                         }
                     }
-                    i++;
                 }
             }
         }
