@@ -69,9 +69,9 @@ public static class GameManager {
 	/// </summary>
 	public static Matrix4x4 AutoResize()
 	{			
-		Vector2 ratio = new Vector2((float)Screen.width / (float)ScreenHeight, (float)Screen.height / (float)ScreenWidth);
+		Vector2 ratio = new Vector2((float)Screen.width / ScreenHeight, (float)Screen.height / ScreenWidth);
 		return Matrix4x4.TRS(Vector3.zero, Quaternion.identity,
-		                     new Vector3(1.0f*Screen.width / ratio.x, 1.0f*Screen.height / ratio.y, 1));       
+		                     new Vector3(Screen.width / ratio.x, Screen.height / ratio.y, 1));       
 	}
 	
 	/// <summary>
@@ -80,15 +80,15 @@ public static class GameManager {
 	/// </summary>
 	public static bool IsTablet()
 	{		
-		bool IsTablet = false;
+		bool isTablet = false;
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			float screenWidth = (float)Screen.width / Screen.dpi;
+			float screenWidth = Screen.width / Screen.dpi;
 			// A dpi of 0 divides to infinity, which counts as a tablet.
-			float screenHeight = (float)Screen.height / Screen.dpi;
+			float screenHeight = Screen.height / Screen.dpi;
 			double size = Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));
-			IsTablet = (size >= 6.0);
+			isTablet = (size >= 6.0);
 		}
-		return IsTablet;
+		return isTablet;
 	}
 }

@@ -73,8 +73,8 @@ public class LoadingScreen : MonoBehaviour {
 	
 	Matrix4x4 AutoResize()
 	{			
-		Vector2 ratio = new Vector2((float)Screen.width / (float)ScreenHeight, (float)Screen.height / (float)ScreenWidth);
+		Vector2 ratio = new Vector2((float)Screen.width / ScreenHeight, (float)Screen.height / ScreenWidth);
 		return Matrix4x4.TRS(Vector3.zero, Quaternion.identity,
-		                     new Vector3(1.0f*Screen.width / ratio.x, 1.0f*Screen.height / ratio.y, 1));       
+		                     new Vector3(Screen.width / ratio.x, Screen.height / ratio.y, 1));       
 	}
 }
